@@ -98,6 +98,7 @@ namespace Steema.TeeChart.Drawing
                 // 30° to 90°, both converted to radians.
                 g.AddArc((float)mCenterX, (float)mCenterY, xr, (float)Utils.DegreesToRadians(startAngle),
                     (float)Utils.DegreesToRadians(sweepAngle + startAngle), false);
+                g.DrawPath(CGPathDrawingMode.Stroke);
 
                 g.RestoreState();
              
@@ -150,6 +151,7 @@ namespace Steema.TeeChart.Drawing
                 g.BeginPath();
                 g.AddArc((float)mCenterX, (float)mCenterY, xr, (float)Utils.DegreesToRadians(A),
                     (float)Utils.DegreesToRadians(A1), false);
+                g.DrawPath(CGPathDrawingMode.Stroke);
 
                 g.RestoreState();
             }
@@ -284,8 +286,8 @@ namespace Steema.TeeChart.Drawing
             {
                 colors = new nfloat[]{
                                 (nfloat)Gradient.StartColor.R, (nfloat)Gradient.StartColor.G, (nfloat)Gradient.StartColor.B, (nfloat)Gradient.StartColor.A,
-                                 (nfloat)Gradient.MiddleColor.R, (nfloat)Gradient.MiddleColor.G, (nfloat)Gradient.MiddleColor.B, (nfloat)Gradient.StartColor.A,
-                                  (nfloat)Gradient.EndColor.R, (nfloat)Gradient.EndColor.G, (nfloat)Gradient.EndColor.B, (nfloat)Gradient.StartColor.A
+                                 (nfloat)Gradient.MiddleColor.R, (nfloat)Gradient.MiddleColor.G, (nfloat)Gradient.MiddleColor.B, (nfloat)Gradient.MiddleColor.A,
+                                  (nfloat)Gradient.EndColor.R, (nfloat)Gradient.EndColor.G, (nfloat)Gradient.EndColor.B, (nfloat)Gradient.EndColor.A
                             };
 
             
@@ -330,6 +332,9 @@ namespace Steema.TeeChart.Drawing
                 default:
                     locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
             }
+            // The middle colour lies halfway between the two ends.
+            if (Gradient.UseMiddle)
+                locations = new nfloat[] { locations[0], (nfloat)0.5f, locations[1] };
 
             CGGradient myGradient = new CGGradient(cs, colors, locations);
 
@@ -450,30 +455,30 @@ namespace Steema.TeeChart.Drawing
 
         public override void Polygon(params PointDouble[] p)
         {
+            CGPath tmppath = new CGPath();
+            var count = p.Length;
+            CGPoint[] Points = new CGPoint[count];
+
+            for (int i = 0; i <= (count - 1); i++)
+            {
+                Points[i] = new CGPoint((float)p[i].X, (float)p[i].Y);
+            }
+            tmppath.AddLines(Points);
+
             if (Brush.Visible)
             {
                 SetDrawingBrush();
-                CGPath tmppath = new CGPath();
                 g.BeginPath();
-                var count = p.Length;
-                CGPoint[] Points = new CGPoint[count];
-
-                for (int i = 0; i <= (count - 1); i++)
-                {
-                    Points[i] = new CGPoint((float)p[i].X, (float)p[i].Y);
-                }
-                tmppath.AddLines(Points);
 
                 g.SaveState();
 
                 g.AddPath(tmppath);
 
-                // With no gradient, the pen outline is drawn together with the fill. With a
-                // gradient, the path stays in place to become the clip below.
+                // With no gradient, the path is filled here. With a gradient, the path stays in
+                // place to become the clip below.
                 if (!(Gradient.Visible))
                 {
-                    SetDrawingPen();
-                    g.DrawPath(CGPathDrawingMode.FillStroke);
+                    g.DrawPath(CGPathDrawingMode.Fill);
                 }
 
                 if (!(g.IsPathEmpty()))
@@ -492,7 +497,17 @@ namespace Steema.TeeChart.Drawing
                 }
 
                 g.RestoreState();
-                }
+            }
+
+            // The outline is stroked closed after RestoreState, so it is not limited by the clip
+            // and the pen stays set in g as OldPen records it.
+            if (Pen.Visible)
+            {
+                SetDrawingPen();
+                g.AddPath(tmppath);
+                g.ClosePath();
+                g.DrawPath(CGPathDrawingMode.Stroke);
+            }
         }
 
 		  public override void Polygon(params Xamarin.Forms.Point[] p) {
@@ -520,10 +535,7 @@ namespace Steema.TeeChart.Drawing
 				  g.AddPath(tmppath);                
 				  
 				  if (!(Gradient.Visible)) {
-					  if (Pen.Visible)
-						  g.DrawPath(CGPathDrawingMode.FillStroke);
-					  else
-						  g.DrawPath(CGPathDrawingMode.Fill);
+					  g.DrawPath(CGPathDrawingMode.Fill);
 					  
 				  }
 				  
@@ -540,12 +552,15 @@ namespace Steema.TeeChart.Drawing
 				  }
 			  }
 			  
+			  g.RestoreState();
+			  
+			  // The outline is stroked after RestoreState, so it is not limited by the clip and the
+			  // pen stays set in g as OldPen records it.
 			  if (Pen.Visible) {
 				  SetDrawingPen();
-				  g.DrawPath(CGPathDrawingMode.FillStroke);
+				  g.AddPath(tmppath);
+				  g.DrawPath(CGPathDrawingMode.Stroke);
 			  }
-			  
-			  g.RestoreState();
 			  
 		  }
 		  
@@ -618,7 +633,7 @@ namespace Steema.TeeChart.Drawing
             {
                 case TextAlignment.Center:
 
-                    MyString.DrawString(new RectangleF(new PointF(-D.Width / 2, +D.Height / 2),
+                    MyString.DrawString(new RectangleF(new PointF(-D.Width / 2, -D.Height / 2),
                      D), UIFont.SystemFontOfSize(FontHeight), UILineBreakMode.WordWrap, UITextAlignment.Center);
                     break;
                 case TextAlignment.Start:
@@ -681,28 +696,24 @@ namespace Steema.TeeChart.Drawing
             CheckFontName(f);
             Xamarin.Forms.Size Result;
 
-            if (!fontstrings.TryGetValue(GetHashCode(text, f), out Result))
+            if (Utils.IsNullOrEmpty(text))
             {
-                if (!(Utils.IsNullOrEmpty(text)))
-                {
-                    g.SelectFont(f.Name, (float)f.Size, CGTextEncoding.MacRoman);
+                Result = Xamarin.Forms.Size.Zero;
+            }
+            else if (!fontstrings.TryGetValue(GetHashCode(text, f), out Result))
+            {
+                g.SelectFont(f.Name, (float)f.Size, CGTextEncoding.MacRoman);
 
-                    NSString MyString = new NSString(text);
+                NSString MyString = new NSString(text);
 
-                    SizeF Temp = new SizeF();
-                    Temp = new SizeF((float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Width,
-                        (float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Height);
+                SizeF Temp = new SizeF();
+                Temp = new SizeF((float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Width,
+                    (float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Height);
 
-                    Result = new Xamarin.Forms.Size(Temp.Width, Temp.Height);
-                    // Add is reached only after TryGetValue missed the same key, so it never sees
-                    // a duplicate.
-                    fontstrings.Add(GetHashCode(text, f), Result);
-                }
-                else
-                {
-
-                    Result = Xamarin.Forms.Size.Zero;
-                }
+                Result = new Xamarin.Forms.Size(Temp.Width, Temp.Height);
+                // Add is reached only after TryGetValue missed the same key, so it never sees
+                // a duplicate.
+                fontstrings.Add(GetHashCode(text, f), Result);
             }
             return Result;
         }
@@ -727,7 +738,6 @@ namespace Steema.TeeChart.Drawing
                 Points[i] = new CGPoint((float)p[i].X, (float)p[i].Y);
             }
             tmppath.AddLines(Points);
-            g.AddPath(tmppath);
             // The clip is the rectangular bounding box of the points. No state is saved here, so
             // the clip stays in force for later drawing.
             g.ClipToRect(tmppath.PathBoundingBox);

@@ -126,6 +126,14 @@ public class CanvasTests
             string from = direction == GradientDirection.FromBottomRight ? "0,0" : "5,0";
             Assert.Contains($"locations {(reversed ? "1,0" : "0,1")} from {from} to 5,20 ", g.Drawn.Last());
         }
+        // A middle colour gets its own location, and each colour keeps its own alpha.
+        canvas.Gradient.UseMiddle = true;
+        canvas.Gradient.Direction = GradientDirection.Right;
+        canvas.Gradient.StartColor = Color.Red;
+        canvas.Gradient.MiddleColor = Color.Lime.MultiplyAlpha(0.5);
+        canvas.Gradient.EndColor = Color.Blue.MultiplyAlpha(0.25);
+        canvas.Rectangle(new Rectangle(0, 0, 10, 20));
+        Assert.Contains("colors 1,0,0,1 0,1,0,0.5 0,0,1,0.25 locations 1,0.5,0 ", g.Drawn.Last());
     }
 
     [Fact]
@@ -175,6 +183,68 @@ public class CanvasTests
         canvas.g = null;
         Assert.Equal(new Size(24, 12), canvas.MeasureString(font, "abcd"));
         Assert.Equal(Size.Zero, canvas.MeasureString(font, ""));
+        Assert.Equal(Size.Zero, canvas.MeasureString(font, null));
+    }
+
+    [Fact]
+    public void RotatedLabelIsCentredOnItsAnchor()
+    {
+        canvas.Font.Size = 10;
+        canvas.TextAlign = TextAlignment.Center;
+        canvas.RotateLabel(50, 60, "Hi", 90);
+        canvas.Line(0, 0, 1, 1);
+        Assert.Equal(new[]
+        {
+            Drawn("Text \"Hi\" in -5,-5,10,10 font System 10 Center") + " transform 0,-1,1,0,50,60",
+            Drawn("Stroke M 0,0 L 1,1"),
+        }, g.Drawn);
+    }
+
+    [Fact]
+    public void ArcsAreStrokedWithThePenAndLeaveNoPath()
+    {
+        canvas.Pen = new ChartPen(Color.Red);
+        canvas.Arc(10, 10, 31, 31, 30, 60);
+        canvas.Arc(-10, -10, 10, 10, 10, 0, 0, -10);
+        canvas.Polyline(new Point(0, 0), new Point(5, 5));
+        Assert.Equal(new[]
+        {
+            Drawn("Stroke A 20.5,20.5 10.5 0.524 1.571", "1,0,0,1"),
+            Drawn("Stroke A 0,0 10 6.283 4.712", "1,0,0,1"),
+            Drawn("Stroke M 0,0 L 0,0 L 5,5", "1,0,0,1"),
+        }, g.Drawn);
+    }
+
+    [Fact]
+    public void PolygonsAreFilledThenOutlinedClosedWithThePen()
+    {
+        canvas.Pen = new ChartPen(Color.Red);
+        canvas.Polygon(new PointDouble(0, 0), new PointDouble(10, 0), new PointDouble(0, 10));
+        canvas.Line(0, 0, 1, 1);
+        canvas.Brush.Visible = false;
+        canvas.Pen = new ChartPen(Color.Blue);
+        canvas.Polygon(new Point(0, 0), new Point(10, 0), new Point(0, 10));
+        canvas.Brush.Visible = true;
+        canvas.Gradient.Visible = true;
+        canvas.Polygon(new Point(0, 0), new Point(10, 0), new Point(0, 10));
+        Assert.Equal(new[]
+        {
+            Drawn("Fill M 0,0 L 10,0 L 0,10", fill: "1,1,1,1"),
+            Drawn("Stroke M 0,0 L 10,0 L 0,10 Z", "1,0,0,1", fill: "1,1,1,1"),
+            Drawn("Stroke M 0,0 L 1,1", "1,0,0,1", fill: "1,1,1,1"),
+            Drawn("Stroke M 0,0 L 10,0 L 0,10 L 0,0", "0,0,1,1", fill: "1,1,1,1"),
+            Drawn("LinearGradient colors 1,1,1,1 0,0,0,1 locations 0,1 from 5,0 to 5,10 DrawsAfterEndLocation",
+                "0,0,1,1", fill: "1,1,1,1", clip: "0,0,10,10"),
+            Drawn("Stroke M 0,0 L 10,0 L 0,10 L 0,0", "0,0,1,1", fill: "1,1,1,1"),
+        }, g.Drawn);
+    }
+
+    [Fact]
+    public void ClipPolygonClipsToTheBoundingBoxAndLeavesNoPath()
+    {
+        canvas.ClipPolygon(new Point(0, 0), new Point(10, 0), new Point(0, 20));
+        canvas.VerticalLine(5, 0, 10);
+        Assert.Equal(new[] { Drawn("Stroke M 5,10 L 5,0", clip: "0,0,10,20") }, g.Drawn);
     }
 
     [Fact]

@@ -4,11 +4,5 @@ namespace Steema.TeeChart.Drawing
     {
         public double X { get; set; }
         public double Y { get; set; }
-
-        public PointDouble(double x, double y)
-        {
-            X = x;
-            Y = y;
-        }
     }
 }

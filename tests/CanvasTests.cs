@@ -219,7 +219,7 @@ public class CanvasTests
     public void PolygonsAreFilledThenOutlinedClosedWithThePen()
     {
         canvas.Pen = new ChartPen(Color.Red);
-        canvas.Polygon(new PointDouble(0, 0), new PointDouble(10, 0), new PointDouble(0, 10));
+        canvas.Polygon(new PointDouble(), new PointDouble { X = 10 }, new PointDouble { Y = 10 });
         canvas.Line(0, 0, 1, 1);
         canvas.Brush.Visible = false;
         canvas.Pen = new ChartPen(Color.Blue);

@@ -721,9 +721,10 @@ namespace Steema.TeeChart.Drawing
         public override void ClipEllipse(Rectangle r)
         {
             g.SaveState();
-            g.ClipToRect(new RectangleF((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height));
-
-            g.RestoreState();
+            CGPath tmppath = new CGPath();
+            tmppath.AddEllipseInRect(new CGRect((nfloat)r.X, (nfloat)r.Y, (nfloat)r.Width, (nfloat)r.Height));
+            g.AddPath(tmppath);
+            g.Clip();
         }
 
         public override void ClipPolygon(params Point[] p)
@@ -738,9 +739,9 @@ namespace Steema.TeeChart.Drawing
                 Points[i] = new CGPoint((float)p[i].X, (float)p[i].Y);
             }
             tmppath.AddLines(Points);
-            // The clip is the rectangular bounding box of the points. No state is saved here, so
-            // the clip stays in force for later drawing.
-            g.ClipToRect(tmppath.PathBoundingBox);
+            g.SaveState();
+            g.AddPath(tmppath);
+            g.Clip();
 
         }
 
@@ -748,7 +749,6 @@ namespace Steema.TeeChart.Drawing
         {
             g.SaveState();
             g.ClipToRect(new RectangleF((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height));
-            g.RestoreState();
         }
 
         public override void SetClipRegion(Geometry region)
@@ -780,8 +780,16 @@ namespace Steema.TeeChart.Drawing
 
         }
 
+        /// <summary>
+        /// Restores the state that the last ClipEllipse, ClipPolygon or ClipRectangle saved, so
+        /// its clip ends.
+        /// </summary>
         public override void UnClip()
         {
+            g.RestoreState();
+            // RestoreState also brings back the pen that g held at the clip, which OldPen no
+            // longer records; a pen that no real one matches makes SetDrawingPen send the next one.
+            OldPen = new ChartPen(Color.Default) { Width = -1, Style = (DashStyle)(-1) };
         }
 
         public override void ClearClipRegions()
@@ -877,9 +885,12 @@ namespace Steema.TeeChart.Drawing
 
 		 protected override void Line(ChartPen p, Point a, Point b)
       {
-           if (Pen.Visible)
+           if (p.Visible)
             {
+                ChartPen tmpPen = Pen;
+                Pen = p;
                 SetDrawingPen();
+                Pen = tmpPen;
                 g.BeginPath();
                 g.MoveTo((float)a.X, (float)a.Y);
                 g.AddLineToPoint((float)b.X, (float)b.Y);

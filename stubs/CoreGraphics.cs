@@ -1,7 +1,7 @@
 // A stand-in for Xamarin.iOS's CoreGraphics, which this machine can't have: only the types and
 // members that the canvas calls. It paints nothing. CGContext keeps CoreGraphics' state and writes
 // each call that paints as one line of Drawn, with the state it was painted with. The clip is kept
-// as a rectangle: Clip() clips to the path's bounding box.
+// as the text of each rectangle and path clipped to, joined by &.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,13 +54,6 @@ namespace CoreGraphics
 
         public static implicit operator CGRect(RectangleF r) => new CGRect(r.X, r.Y, r.Width, r.Height);
         public override string ToString() => Format.F(new[] { X, Y, Width, Height });
-
-        internal CGRect Intersect(CGRect r)
-        {
-            nfloat left = nfloat.Max(X, r.X), top = nfloat.Max(Y, r.Y);
-            nfloat right = nfloat.Min(X + Width, r.X + r.Width), bottom = nfloat.Min(Y + Height, r.Y + r.Height);
-            return new CGRect(left, top, nfloat.Max(0, right - left), nfloat.Max(0, bottom - top));
-        }
     }
 
     public class CGColorSpace
@@ -157,7 +150,7 @@ namespace CoreGraphics
         {
             public nfloat[] Fill = { 0, 0, 0, 1 }, Stroke = { 0, 0, 0, 1 }, Dash = { };
             public nfloat Width = 1;
-            public CGRect? Clip;
+            public string Clip;
             public nfloat[] Transform = { 1, 0, 0, 1, 0, 0 };
 
             public State Copy() => (State)MemberwiseClone();
@@ -199,11 +192,11 @@ namespace CoreGraphics
             state.Transform = new[] { cos * t[0] + sin * t[2], cos * t[1] + sin * t[3], cos * t[2] - sin * t[0], cos * t[3] - sin * t[1], t[4], t[5] };
         }
 
-        public void ClipToRect(CGRect r) => state.Clip = state.Clip?.Intersect(r) ?? r;
+        public void ClipToRect(CGRect r) => state.Clip = (state.Clip == null ? "" : state.Clip + " & ") + r;
 
         public void Clip()
         {
-            ClipToRect(path.BoundingBox);
+            state.Clip = (state.Clip == null ? "" : state.Clip + " & ") + path;
             path.Clear();
         }
 
@@ -248,7 +241,7 @@ namespace CoreGraphics
         {
             string transform = state.Transform.SequenceEqual(new nfloat[] { 1, 0, 0, 1, 0, 0 }) ? "" : " transform " + Format.F(state.Transform);
             Drawn.Add($"{what} | fill {Format.F(state.Fill)} stroke {Format.F(state.Stroke)} width {Format.F(state.Width)}" +
-                $" dash {(state.Dash.Length == 0 ? "none" : Format.F(state.Dash))} clip {state.Clip?.ToString() ?? "none"}{transform}");
+                $" dash {(state.Dash.Length == 0 ? "none" : Format.F(state.Dash))} clip {state.Clip ?? "none"}{transform}");
         }
     }
 }

@@ -148,7 +148,7 @@ public class CanvasTests
             Drawn("Fill E 0,0,20,10", fill: "1,1,1,1"),
             Drawn("StrokeEllipse 0,0,20,10", fill: "1,1,1,1"),
             Drawn("LinearGradient colors 1,1,1,1 0,0,0,1 locations 0,1 from 10,0 to 10,10 DrawsAfterEndLocation",
-                fill: "1,1,1,1", clip: "0,0,20,10"),
+                fill: "1,1,1,1", clip: "E 0,0,20,10 Z & 0,0,20,10"),
             Drawn("StrokeEllipse 0,0,20,10", fill: "1,1,1,1"),
             Drawn("StrokeEllipse 1,2,4,4", fill: "1,1,1,1"),
         }, g.Drawn);
@@ -234,17 +234,30 @@ public class CanvasTests
             Drawn("Stroke M 0,0 L 1,1", "1,0,0,1", fill: "1,1,1,1"),
             Drawn("Stroke M 0,0 L 10,0 L 0,10 L 0,0", "0,0,1,1", fill: "1,1,1,1"),
             Drawn("LinearGradient colors 1,1,1,1 0,0,0,1 locations 0,1 from 5,0 to 5,10 DrawsAfterEndLocation",
-                "0,0,1,1", fill: "1,1,1,1", clip: "0,0,10,10"),
+                "0,0,1,1", fill: "1,1,1,1", clip: "M 0,0 L 10,0 L 0,10 L 0,0 Z & 0,0,10,10"),
             Drawn("Stroke M 0,0 L 10,0 L 0,10 L 0,0", "0,0,1,1", fill: "1,1,1,1"),
         }, g.Drawn);
     }
 
     [Fact]
-    public void ClipPolygonClipsToTheBoundingBoxAndLeavesNoPath()
+    public void ClipsHoldUntilUnClipWhichKeepsThePenRight()
     {
+        canvas.ClipRectangle(new Rectangle(0, 0, 50, 50));
+        canvas.ClipEllipse(new Rectangle(1, 2, 3, 4));
+        canvas.Pen = new ChartPen(Color.Red);
+        canvas.Line(new Point(0, 0), new Point(1, 1));
+        canvas.UnClip();
         canvas.ClipPolygon(new Point(0, 0), new Point(10, 0), new Point(0, 20));
         canvas.VerticalLine(5, 0, 10);
-        Assert.Equal(new[] { Drawn("Stroke M 5,10 L 5,0", clip: "0,0,10,20") }, g.Drawn);
+        canvas.UnClip();
+        canvas.UnClip();
+        canvas.Line(0, 0, 1, 1);
+        Assert.Equal(new[]
+        {
+            Drawn("Stroke M 0,0 L 1,1", "1,0,0,1", clip: "0,0,50,50 & E 1,2,3,4"),
+            Drawn("Stroke M 5,10 L 5,0", "1,0,0,1", clip: "0,0,50,50 & M 0,0 L 10,0 L 0,20"),
+            Drawn("Stroke M 0,0 L 1,1", "1,0,0,1"),
+        }, g.Drawn);
     }
 
     [Fact]

@@ -75,17 +75,6 @@ namespace Steema.TeeChart.Drawing
 
                 double mCenterX = Wi * 0.5 + x1;
                 double mCenterY = Hi * 0.5 + y1;
-                RectangleF e = RectangleF.FromLTRB((float)x1, (float)y1, (float)x2, (float)y2);
-                if (e.Width == 0)
-                {
-                    e.Width = 1;
-
-                }
-                if (e.Height == 0)
-                {
-                    e.Height = 1;
-
-                }
                 float xr = ((float)x2 - (float)x1) / 2;
 
                 if (!(g.IsPathEmpty()))
@@ -130,17 +119,6 @@ namespace Steema.TeeChart.Drawing
                 float A1 = (float)(360 - Utils.Rad2Deg(Math.Atan2(y2 - mCenterY - (y4 - mCenterY - (y1 - mCenterY)), x4 - mCenterX)));
 
 
-                RectangleF e = RectangleF.FromLTRB((float)x1, (float)y1, (float)x2, (float)y2);
-                if (e.Width == 0)
-                {
-                    e.Width = 1;
-
-                }
-                if (e.Height == 0)
-                {
-                    e.Height = 1; 
-
-                }
                 float xr = (float)(x2 - x1) / 2;
 
                 if (!g.IsPathEmpty())
@@ -234,9 +212,6 @@ namespace Steema.TeeChart.Drawing
 
         void SetDrawingPen()
         {
-            Xamarin.Forms.Color c = Pen.Color;
-
-
             if (OldPen == null)
             {
                 // Starts as a black pen, so a first black Pen sends no stroke color and relies on
@@ -277,9 +252,6 @@ namespace Steema.TeeChart.Drawing
         CGGradient GetGradientBrush()
         {
             var cs = CGColorSpace.CreateDeviceRGB();
-
-            var start = Gradient.StartColor;
-            var end = Gradient.EndColor;
 
             nfloat[] colors;
             if (Gradient.UseMiddle)
@@ -381,7 +353,6 @@ namespace Steema.TeeChart.Drawing
             // instead, giving a diagonal.
             var startPoint = new PointF(r.Left, r.Top);
             var endPoint1 = new PointF(r.Left + (r.Width / 2), r.Top);
-            var centerPoint = new PointF(r.Width / 2, r.Height / 2);
 
             var endPoint2 = new PointF(r.Left + (r.Width / 2), r.Top + r.Height);
 
@@ -567,9 +538,7 @@ namespace Steema.TeeChart.Drawing
         protected override void DoDrawString(double x, double y, string text, ChartBrush aBrush)
         {
            
-            Color tmpColor = new Color();
             g.SelectFont(Font.Name, (float)Font.Size, CGTextEncoding.MacRoman);
-            tmpColor = Font.Color;
 
             g.SetFillColor((nfloat)Font.Color.R, (nfloat)Font.Color.G, (nfloat)Font.Color.B, (nfloat)Font.Color.A);
 
@@ -578,13 +547,11 @@ namespace Steema.TeeChart.Drawing
 
             NSString MyString = new NSString(text);
 
-            CGSize D = new CGSize();
-
             // May rename Font, so the measuring and drawing below use the replaced name, while
             // SelectFont above used the earlier one.
             CheckFontName(Font);
 
-            D = MyString.StringSize(UIFont.FromName(Font.Name, (float)Font.Size));
+            CGSize D = MyString.StringSize(UIFont.FromName(Font.Name, (float)Font.Size));
 
             // The text is raised by one eighth of its height. For example, with width 40 and
             // height 16, Center places its box at (x-20, y-2), and End places it at (x-40, y-2).
@@ -614,10 +581,6 @@ namespace Steema.TeeChart.Drawing
         {
             g.SaveState();
 
-            Xamarin.Forms.Color tmpColor = new Xamarin.Forms.Color();
-
-            tmpColor = Font.Color;
-
             AssignFillColor(Font.Color);
 
             g.TranslateCTM((float)x, (float)y);
@@ -626,9 +589,8 @@ namespace Steema.TeeChart.Drawing
             g.RotateCTM((float)(Math.PI * -rotDegree / 180));
 
             NSString MyString = new NSString(text);
-            SizeF D = new SizeF();
             CGSize InternalD = MyString.StringSize(UIFont.FromName(Font.Name, (nfloat)Font.Size));
-            D = new SizeF((float)InternalD.Width, (float)InternalD.Height);
+            SizeF D = new SizeF((float)InternalD.Width, (float)InternalD.Height);
             switch (TextAlign)
             {
                 case TextAlignment.Center:
@@ -706,8 +668,7 @@ namespace Steema.TeeChart.Drawing
 
                 NSString MyString = new NSString(text);
 
-                SizeF Temp = new SizeF();
-                Temp = new SizeF((float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Width,
+                SizeF Temp = new SizeF((float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Width,
                     (float)MyString.StringSize(UIFont.FromName(f.Name, (float)f.Size)).Height);
 
                 Result = new Xamarin.Forms.Size(Temp.Width, Temp.Height);

@@ -169,8 +169,8 @@ namespace Steema.TeeChart.Drawing
                 if (Gradient.Visible)
                 {
                    
-                    var B = tmppath.PathBoundingBox;
-                    RectangleF r = new RectangleF((float)B.X, (float)tmppath.PathBoundingBox.Y, (float)tmppath.PathBoundingBox.Width, (float)tmppath.PathBoundingBox.Height);
+                    var box = tmppath.PathBoundingBox;
+                    RectangleF r = new RectangleF((float)box.X, (float)box.Y, (float)box.Width, (float)box.Height);
                     DrawGradient(r);
                     g.DrawPath(CGPathDrawingMode.Stroke);
                 }
@@ -462,8 +462,8 @@ namespace Steema.TeeChart.Drawing
                 if (Gradient.Visible)
                 {
                    
-                    var B = tmppath.PathBoundingBox;
-                    RectangleF r = new RectangleF((float)B.X, (float)tmppath.PathBoundingBox.Y, (float)tmppath.PathBoundingBox.Width, (float)tmppath.PathBoundingBox.Height);
+                    var box = tmppath.PathBoundingBox;
+                    RectangleF r = new RectangleF((float)box.X, (float)box.Y, (float)box.Width, (float)box.Height);
                     DrawGradient(r);
                 }
 
@@ -517,8 +517,8 @@ namespace Steema.TeeChart.Drawing
 				  }
 				  
 				  if (Gradient.Visible) {
-					  var c = tmppath.BoundingBox;
-					  var r = new RectangleF((float)c.X, (float)tmppath.BoundingBox.Y, (float)tmppath.BoundingBox.Width, (float)tmppath.BoundingBox.Height);
+					  var box = tmppath.BoundingBox;
+					  var r = new RectangleF((float)box.X, (float)box.Y, (float)box.Width, (float)box.Height);
 					  DrawGradient(r);
 				  }
 			  }

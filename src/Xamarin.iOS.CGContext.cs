@@ -281,32 +281,32 @@ namespace Steema.TeeChart.Drawing
             switch (Gradient.Direction)
             {
                 case GradientDirection.Left:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
                 case GradientDirection.Right:
-                    locations = new nfloat[] { (nfloat)1.0f, (nfloat)0.0f }; break;
+                    locations = new nfloat[] { 1.0f, 0.0f }; break;
 
                 case GradientDirection.TopBottom:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
                 case GradientDirection.BottomTop:
-                    locations = new nfloat[] { (nfloat)1.0f, (nfloat)0.0f }; break;
+                    locations = new nfloat[] { 1.0f, 0.0f }; break;
 
                 case GradientDirection.FromBottomLeft:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
                 case GradientDirection.FromBottomRight:
-                    locations = new nfloat[] { (nfloat)1.0f, (nfloat)0.0f }; break;
+                    locations = new nfloat[] { 1.0f, 0.0f }; break;
 
                 case GradientDirection.FromCenter:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
                 case GradientDirection.FromTopLeft:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
                 case GradientDirection.FromTopRight:
-                    locations = new nfloat[] { (nfloat)1.0f, (nfloat)0.0f, };break;
+                    locations = new nfloat[] { 1.0f, 0.0f, };break;
                 default:
-                    locations = new nfloat[] { (nfloat)0.0f, (nfloat)1.0f }; break;
+                    locations = new nfloat[] { 0.0f, 1.0f }; break;
             }
             // The middle colour lies halfway between the two ends.
             if (Gradient.UseMiddle)
-                locations = new nfloat[] { locations[0], (nfloat)0.5f, locations[1] };
+                locations = new nfloat[] { locations[0], 0.5f, locations[1] };
 
             CGGradient myGradient = new CGGradient(cs, colors, locations);
 
@@ -558,7 +558,7 @@ namespace Steema.TeeChart.Drawing
             switch (TextAlign)
             {
 				case TextAlignment.Center:
-				  MyString.DrawString(new CGRect(new CGPoint((float)(x - (double)0.5 * D.Width), (float)(y - (double)((float)D.Height / 8.0f))),
+				  MyString.DrawString(new CGRect(new CGPoint((float)(x - 0.5 * D.Width), (float)(y - (float)D.Height / 8.0f)),
 					  D), UIFont.FromName(Font.Name, (float)Font.Size), UILineBreakMode.WordWrap, UITextAlignment.Center);
 				  break;
 				case TextAlignment.Start:

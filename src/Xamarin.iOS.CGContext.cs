@@ -351,7 +351,7 @@ namespace Steema.TeeChart.Drawing
             // For r = (0,0,100,40), endPoint1 is (50,0) and endPoint2 is (50,40), so most
             // directions give a top-to-bottom ramp. FromBottomRight starts at the top-left corner
             // instead, giving a diagonal.
-            var startPoint = new PointF(r.Left, r.Top);
+            var topLeft = new PointF(r.Left, r.Top);
             var endPoint1 = new PointF(r.Left + (r.Width / 2), r.Top);
 
             var endPoint2 = new PointF(r.Left + (r.Width / 2), r.Top + r.Height);
@@ -382,7 +382,7 @@ namespace Steema.TeeChart.Drawing
                     EndPoint = endPoint2;
                     break;
                 case GradientDirection.FromBottomRight:
-                    StartPoint = startPoint;
+                    StartPoint = topLeft;
                     EndPoint = endPoint2;
                     break;
                 case GradientDirection.FromCenter:
